@@ -1,0 +1,193 @@
+using Evsatia.PagoDataTypes.Contracts;
+using Evsatia.PagoDataTypes.Dtos;
+using Evsatia.PagoDataTypes.Enums;
+using Evsatia.PagoDataTypes.Extensions;
+using Evsatia.PagoDataTypes.Models;
+using Evsatia.PagoDataTypes.Models.Shared;
+using Evsatia.PagoDataTypes.Requests;
+using Evsatia.PagoDataTypes.Responses;
+using Evsatia.PagoService.Logic;
+using Evsatia.PagoService.Logic.Helpers;
+using Evsatia.PagoService.OraProxyService;
+using PI.Utilities;
+using System.Data.Entity;
+
+namespace Evsatia.PagoService
+{
+    public class PagoService : IPagoService
+    {
+        public ApplyTransactionResponse ApplyTransaction(ApplyTransactionRequest request)
+        {
+            var response = new ApplyTransactionResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response = HandlerHelper.applyTransaction.ApplyTransaction(request);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public BalanceAccountResponse BalanceAccount(BalanceAccountRequest request)
+        {
+            var response = new BalanceAccountResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+
+                response = HandlerHelper.balanceAccountHandler.GetBalance(request.Account);
+
+                if (response.StatusCode == 0)
+                {
+                    try
+                    {
+                        response.PrepareTransactionData = HandlerHelper.prepareAccountHandler.PrepareTransaction(new PrepareTransactionRequest()
+                        {
+                            Account = request.Account,
+                            AuthHeader = request.AuthHeader,
+                            ClientTransactionId = request.ClientTransactionId,
+                            Rafaga = response.Rafaga,
+                            FechaVencimiento = response.FechaVencimiento
+                        }, response);
+                    }
+                    catch (PagoServiceException e)
+                    {
+                        if (e.Message == Constants.RAFAGA_PAGADA)
+                        {
+                            response.StatusCode = 9;
+                            response.StatusMessage = Constants.RAFAGA_PAGADA;
+                        }
+
+                        if (e.Message == Constants.RAFAGA_ENPROCESO)
+                        {
+                            response.StatusCode = 9;
+                            response.StatusMessage = Constants.RAFAGA_ENPROCESO;
+                        }
+                                                                    
+                    }
+                }
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+
+        }
+
+        public PrepareTransactionResponse MarkInProgess(PrepareTransactionRequest request)
+        {
+            var response = new PrepareTransactionResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response = HandlerHelper.trasnactionHandler.MarkInProgess(request.ClientTransactionId.Value);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public PrepareTransactionResponse UnMarkInProgess(PrepareTransactionRequest request)
+        {
+            var response = new PrepareTransactionResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response = HandlerHelper.trasnactionHandler.UnMarkInProgess(request.ClientTransactionId.Value);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public TransactionListResponse TransactionList(TransactionListRequest request)
+        {
+            var response = new TransactionListResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response = HandlerHelper.trasnactionHandler.GetTransactionList(request);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public TransactionListResponse TransactionListByDate(TransactionListByDateRequest request)
+        {
+            var response = new TransactionListResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response = HandlerHelper.trasnactionHandler.GetTransactionByDateList(request);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public GetTransactionResponse GetTransaction(GetTransactionRequest request)
+        {
+            var response = new GetTransactionResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                response.Transaction = HandlerHelper.trasnactionHandler.GetTransaction(request.EvsatiaNativeId);
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
+        public ValidContractResponse validContract(ValidContractRequest request)
+        {
+            var validResult = HandlerHelper.paymentValidationHandler.ValidContract(request.Account, request.Consecutive);
+
+            if (validResult.Valid)
+            {
+
+                return new ValidContractResponse()
+                {
+                    Account = request.Account,
+                    StatusCode = 0,
+                    StatusMessage = string.Empty
+                };
+            }
+
+            return new ValidContractResponse()
+            {
+                Account = request.Account,
+                StatusCode = 9,
+                StatusMessage = validResult.Message
+            };
+        }
+    }
+}
