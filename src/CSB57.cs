@@ -41,12 +41,12 @@ namespace Evsatia.PagoService
                 transactions = handler.GetPendingTransaction(response.FileId);
                 var fileName = Guid.NewGuid().ToString();
 
-                if (!Directory.Exists(HostingEnvironment.MapPath($"/temp/")))
+                if (!Directory.Exists(Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/")))
                 {
-                    Directory.CreateDirectory(HostingEnvironment.MapPath($"/temp/"));
+                    Directory.CreateDirectory(Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/"));
                 }
                 
-                var file = HostingEnvironment.MapPath($"/temp/"+ fileName + ".txt");
+                var file = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/"+ fileName + ".txt");
 
                 if (transactions.Any())
                 {
@@ -87,12 +87,12 @@ namespace Evsatia.PagoService
 
             var fileName = Guid.NewGuid().ToString();
 
-            if (!Directory.Exists(HostingEnvironment.MapPath($"/temp/")))
+            if (!Directory.Exists(Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/")))
             {
-                Directory.CreateDirectory(HostingEnvironment.MapPath($"/temp/"));
+                Directory.CreateDirectory(Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/"));
             }
 
-            var file = HostingEnvironment.MapPath($"/temp/" + fileName + ".txt");
+            var file = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, $"temp/" + fileName + ".txt");
 
             byte[] fileData = null;
             if (request.Aguas)

@@ -82,6 +82,43 @@ namespace Evsatia.PagoService
 
         }
 
+        public PrepareTransactionResponse PrepareTransaction(PrepareTransactionRequest request)
+        {
+            var response = new PrepareTransactionResponse();
+
+            if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
+            {
+                var balance = HandlerHelper.balanceAccountHandler.GetBalance(request.Account);
+
+                if (balance.StatusCode == 0)
+                {
+                    try
+                    {
+                        request.Rafaga = balance.Rafaga;
+                        request.FechaVencimiento = balance.FechaVencimiento;
+                        response = HandlerHelper.prepareAccountHandler.PrepareTransaction(request, balance);
+                    }
+                    catch (PagoServiceException e) when (e.Message == Constants.RAFAGA_PAGADA || e.Message == Constants.RAFAGA_ENPROCESO)
+                    {
+                        response.StatusCode = 9;
+                        response.StatusMessage = e.Message;
+                    }
+                }
+                else
+                {
+                    response.StatusCode = 9;
+                    response.StatusMessage = balance.StatusMessage;
+                }
+            }
+            else
+            {
+                response.StatusCode = 9;
+                response.StatusMessage = "Aplicación invalida";
+            }
+
+            return response;
+        }
+
         public PrepareTransactionResponse MarkInProgess(PrepareTransactionRequest request)
         {
             var response = new PrepareTransactionResponse();
