@@ -31,6 +31,11 @@ namespace Evsatia.PagoService.Logic
                        x.TransactionId == request.EvsatiaTransactionId &&
                        x.CreatedBy.ToString() == request.AuthHeader.AppKey);
 
+                    if (reference == null)
+                    {
+                        return response;
+                    }
+
                     reference.ServerDate = DateTime.Now;
                     reference.ModifiedDate = DateTime.Now;
                     reference.ModifiedBy = new Guid(request.AuthHeader.AppKey);

@@ -36,7 +36,7 @@ namespace Evsatia.PagoService.Logic
                 {
                     response.Account = contrato;
                     var safeContrato = (contrato ?? string.Empty).Replace("'", "''");
-                    var query = string.Format("SELECT * FROM(SELECT * FROM v_impagadas ORDER BY FACFECVTO DESC) WHERE FACSOCPRO = 1 AND FACCNTTNUM='{0}' AND ROWNUM = 1", safeContrato);
+                    var query = string.Format("SELECT * FROM(SELECT * FROM v_impagadas ORDER BY FACFECVTO DESC) WHERE FACSOCPRO = 1 AND FACCNTTNUM='{0}' AND ROWNUM <= 4", safeContrato);
                     var rafagadataset = client.GetDataSet(query);
 
                     //saneamiento
@@ -47,6 +47,12 @@ namespace Evsatia.PagoService.Logic
                     if (rafagadataset.Tables[0].Rows.Count > 3)
                     {
                         response.StatusMessage = "Le invitamos a que acuda a las oficinas comerciales";
+                        return response;
+                    }
+
+                    if (rafagadataset.Tables[0].Rows.Count == 0)
+                    {
+                        response.StatusMessage = Constants.AL_CORRIENTE;
                         return response;
                     }
 

@@ -61,8 +61,9 @@ namespace Evsatia.PagoService.Logic
         {
             using (EvsatiaPagoContext context = new EvsatiaPagoContext(ConfigHelper.ConnectionString))
             {
-                // No match passes null to FillModel, which then throws on the first field read.
-                TransactionModel result = FillModel(context.Transactions.Where(x => x.TransactionId == evsatiaNativeId).FirstOrDefault());
+                // No match returns null.
+                Transaction transaction = context.Transactions.Where(x => x.TransactionId == evsatiaNativeId).FirstOrDefault();
+                TransactionModel result = transaction == null ? null : FillModel(transaction);
                 return result;
             }
         }

@@ -32,6 +32,22 @@ namespace Evsatia.PagoService.Tests
             });
         }
 
+        /// <summary>
+        /// Runs the check with the configured validation turned off, then turns it on again.
+        /// </summary>
+        private static void WithValidationOff(string key, Action check)
+        {
+            Own("UPDATE ConfigDictionaries SET Value = '0' WHERE Key = @p0", key);
+            try
+            {
+                check();
+            }
+            finally
+            {
+                Own("UPDATE ConfigDictionaries SET Value = '1' WHERE Key = @p0", key);
+            }
+        }
+
         [Fact]
         public void BalanceAccount_ReadsTheRafagasAndPreparesOneTransaction()
         {
@@ -122,6 +138,9 @@ namespace Evsatia.PagoService.Tests
             var paid = Balance(contract);
             Assert.Equal(9, paid.StatusCode);
             Assert.Equal("Recibo pagado", paid.StatusMessage);
+            var unknown = service.ApplyTransaction(new ApplyTransactionRequest { AuthHeader = app, ClientTransactionId = Guid.NewGuid(), EvsatiaTransactionId = Guid.NewGuid() });
+            Assert.Equal(9, unknown.StatusCode);
+            Assert.Equal("Transacción incompleta", unknown.StatusMessage);
         }
 
         [Fact]
@@ -137,6 +156,7 @@ namespace Evsatia.PagoService.Tests
             Assert.Equal("pagado", transaction.StringStatus);
             Assert.Equal(70m, transaction.Amount);
             Assert.Equal("AUT" + contract, transaction.CargoAutorizacion);
+            Assert.Null(service.GetTransaction(new GetTransactionRequest { AuthHeader = app, EvsatiaNativeId = Guid.NewGuid() }).Transaction);
         }
 
         [Fact]
@@ -160,17 +180,27 @@ namespace Evsatia.PagoService.Tests
             Ora("INSERT INTO v_cortados (CNTTNUM) VALUES (@p0)", contract);
 
             var refused = Balance(contract);
-            Own("UPDATE ConfigDictionaries SET Value = '0' WHERE Key = 'ValidarCortados'");
-            try
+
+            Assert.Equal(9, refused.StatusCode);
+            Assert.Equal("Recibo vencido, favor de pasar a ventanilla", refused.StatusMessage);
+            WithValidationOff("ValidarCortados", () => Assert.Equal(0, Balance(contract).StatusCode));
+        }
+
+        [Fact]
+        public void BalanceAccount_SendsContractsWithMoreThanThreeUnpaidInvoicesToTheOffices()
+        {
+            var contract = PayableContract(1000, null);
+            for (var i = 0; i < 3; i++)
             {
-                Assert.Equal(9, refused.StatusCode);
-                Assert.Equal("Recibo vencido, favor de pasar a ventanilla", refused.StatusMessage);
-                Assert.Equal(0, Balance(contract).StatusCode);
+                Invoice(contract, 1, 1000);
             }
-            finally
+
+            WithValidationOff("ValidImpagadaMayorDos", () =>
             {
-                Own("UPDATE ConfigDictionaries SET Value = '1' WHERE Key = 'ValidarCortados'");
-            }
+                var balance = Balance(contract);
+                Assert.Equal(9, balance.StatusCode);
+                Assert.Equal("Le invitamos a que acuda a las oficinas comerciales", balance.StatusMessage);
+            });
         }
 
         [Fact]
@@ -183,6 +213,12 @@ namespace Evsatia.PagoService.Tests
 
             Assert.Equal(9, balance.StatusCode);
             Assert.Equal("Contrato al corriente de pago", balance.StatusMessage);
+            WithValidationOff("ValidImpagadas", () =>
+            {
+                var unvalidated = Balance(contract);
+                Assert.Equal(9, unvalidated.StatusCode);
+                Assert.Equal("Contrato al corriente de pago", unvalidated.StatusMessage);
+            });
         }
     }
 }
