@@ -79,7 +79,7 @@ namespace Evsatia.PagoService.Logic
                     result = @"SELECT CNTTNUM AS FACCNTTNUM, FACIMPORTE, GESFVENTO FROM V_AVISOS WHERE GESHSTHORA = TRUNC(CURRENT_DATE-1)";
                     break;
                 case Periodo.TodosHoy:
-                    result = @"SELECT CNTTNUM AS FACCNTTNUM, FACIMPORTE, GESFVENTO FROM V_AVISOS WHERE GESFVENTO = TRUNC(CURRENT_DATE +5 ) ";
+                    result = @"SELECT CNTTNUM AS FACCNTTNUM, FACIMPORTE, GESFVENTO FROM V_AVISOS WHERE GESFVENTO = TRUNC(CURRENT_DATE) ";
                     break;
                 case Periodo.TodosMañana:
                     result = @"SELECT CNTTNUM AS FACCNTTNUM, FACIMPORTE, GESFVENTO FROM V_AVISOS WHERE GESFVENTO = TRUNC(CURRENT_DATE +1 ) ";
@@ -90,7 +90,7 @@ namespace Evsatia.PagoService.Logic
                     result = @"SELECT FACCNTTNUM, FACSOCPRO, POCANNO, FACIMPORTE, FACFECVTO FROM v_impagadas WHERE TRUNC(FACFECFACT) = TRUNC(CURRENT_DATE-1)";
                     break;
                 case Periodo.Hoy:
-                    result = @"SELECT FACCNTTNUM, FACSOCPRO, POCANNO, FACIMPORTE, FACFECVTO FROM v_impagadas WHERE TRUNC(FACFECFACT) = TRUNC(CURRENT_DATE+5)";
+                    result = @"SELECT FACCNTTNUM, FACSOCPRO, POCANNO, FACIMPORTE, FACFECVTO FROM v_impagadas WHERE TRUNC(FACFECFACT) = TRUNC(CURRENT_DATE)";
                     break;
                 case Periodo.Mañana:
                     result = @"SELECT FACCNTTNUM, FACSOCPRO, POCANNO, FACIMPORTE, FACFECVTO FROM v_impagadas WHERE TRUNC(FACFECVTO) = TRUNC(CURRENT_DATE+1)";

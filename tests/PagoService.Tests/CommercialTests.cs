@@ -32,7 +32,7 @@ namespace Evsatia.PagoService.Tests
 
         [Theory]
         [InlineData(Periodo.Ayer, -1, 40)]
-        [InlineData(Periodo.Hoy, 5, 40)]
+        [InlineData(Periodo.Hoy, 0, 40)]
         [InlineData(Periodo.Mañana, -40, 1)]
         public void FacturasPendientes_ListsTheUnpaidInvoicesOfThePeriod(Periodo periodo, int facturaDays, int vencimientoDays)
         {
@@ -55,7 +55,7 @@ namespace Evsatia.PagoService.Tests
 
         [Theory]
         [InlineData(Periodo.TodosAyer, 30, -1)]
-        [InlineData(Periodo.TodosHoy, 5, -30)]
+        [InlineData(Periodo.TodosHoy, 0, -30)]
         [InlineData(Periodo.TodosMañana, 1, -30)]
         public void FacturasPendientes_ListsTheNoticesOfThePeriod(Periodo periodo, int vencimientoDays, int gestionDays)
         {
