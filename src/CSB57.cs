@@ -65,9 +65,11 @@ namespace Evsatia.PagoService
                 }
                
             }
-            catch
+            catch (Exception e)
             {
                 transactions = handler.RollBackFileProcessId(response.FileId);
+                response.StatusCode = 9;
+                response.StatusMessage = e.Message;
             }
 
 

@@ -125,7 +125,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.MarkInProgess(request.ClientTransactionId.Value);
+                response = HandlerHelper.trasnactionHandler.MarkInProgess(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {
@@ -142,7 +142,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.UnMarkInProgess(request.ClientTransactionId.Value);
+                response = HandlerHelper.trasnactionHandler.UnMarkInProgess(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {

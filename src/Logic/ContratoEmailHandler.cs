@@ -45,6 +45,11 @@ namespace Evsatia.PagoService.Logic
 
      public List<GetMailInfoResponse> GetList(List<GetMailInfoResponse> request)
         {
+            if (!request.Any())
+            {
+                return new List<GetMailInfoResponse>();
+            }
+
             var filter = request.Select(x => { return "'" + (x.Contract ?? string.Empty).Replace("'", "''") + "'"; }).Aggregate((i, j) => i + "," + j);
 
             var query = string.Format("SELECT DISTINCT DIRTEXTO FROM V_EMAIL  WHERE DIRTEXTO IS NOT NULL AND CNTTNUM IN (" + filter + ")", new object[0]);

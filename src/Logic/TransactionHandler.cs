@@ -20,8 +20,8 @@ namespace Evsatia.PagoService.Logic
             {
                 string optContrato = request.Contrato;
                 // Matches the account with or without a leading zero: a 7-character "0123456" also
-                // matches "123456", any other length also matches "0" plus the value.
-                if (request.Contrato.Length == 7)
+                // matches "123456", any other value also matches "0" plus the value.
+                if (request.Contrato.Length == 7 && request.Contrato.StartsWith("0"))
                 {
                     optContrato = request.Contrato.Substring(1, 6);
                 }
