@@ -22,7 +22,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.applyTransaction.ApplyTransaction(request);
+                response = HandlerHelper.applyTransactionHandler.ApplyTransaction(request);
             }
             else
             {
@@ -46,7 +46,7 @@ namespace Evsatia.PagoService
                 {
                     try
                     {
-                        response.PrepareTransactionData = HandlerHelper.prepareAccountHandler.PrepareTransaction(new PrepareTransactionRequest()
+                        response.PrepareTransactionData = HandlerHelper.prepareTransactionHandler.PrepareTransaction(new PrepareTransactionRequest()
                         {
                             Account = request.Account,
                             AuthHeader = request.AuthHeader,
@@ -96,7 +96,7 @@ namespace Evsatia.PagoService
                     {
                         request.Rafaga = balance.Rafaga;
                         request.FechaVencimiento = balance.FechaVencimiento;
-                        response = HandlerHelper.prepareAccountHandler.PrepareTransaction(request, balance);
+                        response = HandlerHelper.prepareTransactionHandler.PrepareTransaction(request, balance);
                     }
                     catch (PagoServiceException e) when (e.Message == Constants.RAFAGA_PAGADA || e.Message == Constants.RAFAGA_ENPROCESO)
                     {
@@ -125,7 +125,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.MarkInProgess(request.ClientTransactionId.GetValueOrDefault());
+                response = HandlerHelper.transactionHandler.MarkInProgess(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {
@@ -142,7 +142,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.UnMarkInProgess(request.ClientTransactionId.GetValueOrDefault());
+                response = HandlerHelper.transactionHandler.UnMarkInProgess(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {
@@ -159,7 +159,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.GetTransactionList(request);
+                response = HandlerHelper.transactionHandler.GetTransactionList(request);
             }
             else
             {
@@ -176,7 +176,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.trasnactionHandler.GetTransactionByDateList(request);
+                response = HandlerHelper.transactionHandler.GetTransactionByDateList(request);
             }
             else
             {
@@ -193,7 +193,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response.Transaction = HandlerHelper.trasnactionHandler.GetTransaction(request.EvsatiaNativeId);
+                response.Transaction = HandlerHelper.transactionHandler.GetTransaction(request.EvsatiaNativeId);
             }
             else
             {

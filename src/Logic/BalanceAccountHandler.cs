@@ -56,15 +56,15 @@ namespace Evsatia.PagoService.Logic
                         return response;
                     }
 
-                    decimal montoSaneaminento = rafagaSaneamientodataset.Tables[0].Rows.Count >= 1 ? getMonto(rafagaSaneamientodataset.Tables[0].Rows[0]["REFRAFAGA"].ToString()) : 0m; /*Monto Saneamieno*/
+                    decimal montoSaneamiento = rafagaSaneamientodataset.Tables[0].Rows.Count >= 1 ? getMonto(rafagaSaneamientodataset.Tables[0].Rows[0]["REFRAFAGA"].ToString()) : 0m; /*Monto Saneamiento*/
                     var montoAgua = getMonto(rafagadataset.Tables[0].Rows[0]["REFRAFAGA"].ToString()); /*Monto Agua*/
                     var rafagaAgua = rafagadataset.Tables[0].Rows[0]["REFRAFAGA"].ToString(); /*Rafaga Agua */
                     var nombreUsuario = string.Format("{0} {1}", rafagadataset.Tables[0].Rows[0]["PRSNOMBRE"] ?? string.Empty, rafagadataset.Tables[0].Rows[0]["PRSPRIAPEL"] ?? string.Empty);
 
-                    response.Amount = montoSaneaminento + montoAgua;
+                    response.Amount = montoSaneamiento + montoAgua;
                     response.Rafaga = rafagaAgua;
                     response.Agua = montoAgua;
-                    response.Saneamiento = montoSaneaminento;
+                    response.Saneamiento = montoSaneamiento;
 
                     int tmpValue = 0;
                     if (int.TryParse(rafagadataset.Tables[0].Rows[0]["POCANNO"].ToString(), out tmpValue))
@@ -78,12 +78,12 @@ namespace Evsatia.PagoService.Logic
                     }
 
                     response.Nombre = nombreUsuario;
-                    response.Saneamiento = montoSaneaminento;
+                    response.Saneamiento = montoSaneamiento;
                     response.RafagaSaneamiento = rafagaSaneamientodataset.Tables[0].Rows.Count >= 1 ? rafagaSaneamientodataset.Tables[0].Rows[0]["REFRAFAGA"].ToString() : string.Empty;//rafaga de saneamiento
 
                     response.References.Add(new Reference() { DisplayName = "Nombre", Name = "nombre", Value = nombreUsuario });
                     response.References.Add(new Reference() { DisplayName = "Fecha de vencimiento", Name = "facfecvto", Value = Convert.ToDateTime(rafagadataset.Tables[0].Rows[0]["FACFECVTO"]).ToString("dd/MM/yy") });
-                    response.References.Add(new Reference() { DisplayName = "Saneamiento", Name = "saneamineto", Value = montoSaneaminento.ToString("C") });
+                    response.References.Add(new Reference() { DisplayName = "Saneamiento", Name = "saneamineto", Value = montoSaneamiento.ToString("C") });
                     response.References.Add(new Reference() { DisplayName = "Agua", Name = "Agua", Value = montoAgua.ToString("C") });
                     response.StatusMessage = validResult.Message;
                     response.StatusCode = 0; /*OK*/

@@ -28,17 +28,17 @@ namespace Evsatia.PagoService.Logic
             {
                 var dataset = client.GetDataSet(query);
 
-                var rafagas = new List<GetMailInfoResponse>();
+                var emails = new List<GetMailInfoResponse>();
 
                 foreach (DataRow row in dataset.Tables[0].Rows)
                 {
-                    rafagas.Add(new GetMailInfoResponse()
+                    emails.Add(new GetMailInfoResponse()
                     {
                         Email = row["DIRTEXTO"].ToString(),
                     });
                 }
 
-                return rafagas;
+                return emails;
             }
 
         }
@@ -58,17 +58,17 @@ namespace Evsatia.PagoService.Logic
             {
                 var dataset = client.GetDataSet(query);
 
-                var rafagas = new List<GetMailInfoResponse>();
+                var emails = new List<GetMailInfoResponse>();
 
                 foreach (DataRow row in dataset.Tables[0].Rows)
                 {
-                    rafagas.Add(new GetMailInfoResponse()
+                    emails.Add(new GetMailInfoResponse()
                     {
                         Email = row["DIRTEXTO"].ToString(),
                     });
                 }
 
-                return rafagas;
+                return emails;
             }
         }
     }

@@ -86,7 +86,7 @@ namespace Evsatia.PagoService.Logic
         /// <summary>
         /// Passes only when the contract has no rows in V_GESTACTIVAS.
         /// </summary>
-        public ValidationResult ValidGesiones(string contrato)
+        public ValidationResult ValidGestiones(string contrato)
         {
             string commandValidaContrato = string.Format("SELECT COUNT(*) FROM V_GESTACTIVAS WHERE FACCNTTNUM='{0}'", SqlText.Literal(contrato));
             ValidationResult result = new ValidationResult()
@@ -310,7 +310,7 @@ namespace Evsatia.PagoService.Logic
 
             if (!configHandler.GetStringConfig("ValidGestiones").Equals("0"))
             {
-                ValidationResult result = ValidGesiones(contrato);
+                ValidationResult result = ValidGestiones(contrato);
                 messages.Add(result.Message);
                 validations.Valid = validations.Valid && result.Valid;
             }

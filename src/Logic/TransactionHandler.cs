@@ -57,18 +57,18 @@ namespace Evsatia.PagoService.Logic
             return result;
         }
 
-        public TransactionModel GetTransaction(Guid evsatiaNativeId)
+        public TransactionModel GetTransaction(Guid transactionId)
         {
             using (EvsatiaPagoContext context = new EvsatiaPagoContext(ConfigHelper.ConnectionString))
             {
                 // No match returns null.
-                Transaction transaction = context.Transactions.Where(x => x.TransactionId == evsatiaNativeId).FirstOrDefault();
+                Transaction transaction = context.Transactions.Where(x => x.TransactionId == transactionId).FirstOrDefault();
                 TransactionModel result = transaction == null ? null : FillModel(transaction);
                 return result;
             }
         }
 
-        public PrepareTransactionResponse MarkInProgess(Guid transtactionId)
+        public PrepareTransactionResponse MarkInProgess(Guid transactionId)
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
@@ -78,7 +78,7 @@ namespace Evsatia.PagoService.Logic
             {
                 // Only a transaction in status 1000 can move to 1003, so a second call for the
                 // same id fails with status 9.
-                Transaction transactionEntity = context.Transactions.Where(x => x.TransactionId == transtactionId && x.Status == 1000).FirstOrDefault();
+                Transaction transactionEntity = context.Transactions.Where(x => x.TransactionId == transactionId && x.Status == 1000).FirstOrDefault();
                 if (transactionEntity != null)
                 {
                     transactionEntity.Status = 1003;
@@ -98,7 +98,7 @@ namespace Evsatia.PagoService.Logic
             }
         }
 
-        public PrepareTransactionResponse UnMarkInProgess(Guid transtactionId)
+        public PrepareTransactionResponse UnMarkInProgess(Guid transactionId)
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
@@ -107,7 +107,7 @@ namespace Evsatia.PagoService.Logic
             using (EvsatiaPagoContext context = new EvsatiaPagoContext(ConfigHelper.ConnectionString))
             {
                 // The reverse move: only 1003 goes back to 1000.
-                Transaction transactionEntity = context.Transactions.Where(x => x.TransactionId == transtactionId && x.Status == 1003).FirstOrDefault();
+                Transaction transactionEntity = context.Transactions.Where(x => x.TransactionId == transactionId && x.Status == 1003).FirstOrDefault();
                 if (transactionEntity != null)
                 {
                     transactionEntity.Status = 1000;

@@ -12,7 +12,7 @@ namespace Evsatia.PagoService.Logic.Helpers
         /// </summary>
         private static BalanceAccountHandler _balanceAccountHandler;
         private static PaymentValidationHandler _paymentValidationHandler;
-        private static PrepareTransactionHandler _prepareAccountHandler;
+        private static PrepareTransactionHandler _prepareTransactionHandler;
         private static ApplyTransactionHandler _applyTransactionHandler;
         private static TransactionHandler _transactionHandler;
         private static AppsHandler _appsHandler;
@@ -47,24 +47,20 @@ namespace Evsatia.PagoService.Logic.Helpers
             }
         }
 
-        /// <summary>
-        /// The property name says account, but it returns the prepare-transaction handler backed by
-        /// _prepareAccountHandler.
-        /// </summary>
-        public static PrepareTransactionHandler prepareAccountHandler
+        public static PrepareTransactionHandler prepareTransactionHandler
         {
             get
             {
-                if (_prepareAccountHandler == null)
+                if (_prepareTransactionHandler == null)
                 {
-                    _prepareAccountHandler = new PrepareTransactionHandler();
+                    _prepareTransactionHandler = new PrepareTransactionHandler();
                 }
-                return _prepareAccountHandler;
+                return _prepareTransactionHandler;
             }
         }
 
 
-        public static ApplyTransactionHandler applyTransaction
+        public static ApplyTransactionHandler applyTransactionHandler
         {
             get
             {
@@ -76,11 +72,7 @@ namespace Evsatia.PagoService.Logic.Helpers
             }
         }
 
-        /// <summary>
-        /// The spelling trasnactionHandler is the name callers use. Renaming it breaks every
-        /// reference to it.
-        /// </summary>
-        public static TransactionHandler trasnactionHandler
+        public static TransactionHandler transactionHandler
         {
             get
             {

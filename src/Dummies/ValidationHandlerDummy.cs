@@ -4,7 +4,7 @@ using System;
 
 namespace Evsatia.PagoService.Dummies
 {
-    public class ValitationHandlerDummy : IPaymentValidationHandler
+    public class ValidationHandlerDummy : IPaymentValidationHandler
     {
         public ValidationResult FechaVencimientoMenorHoy(string contrato)
         {
@@ -30,7 +30,7 @@ namespace Evsatia.PagoService.Dummies
             throw new NotImplementedException();
         }
 
-        public ValidationResult ValidGesiones(string contrato)
+        public ValidationResult ValidGestiones(string contrato)
         {
             throw new NotImplementedException();
         }
