@@ -19,7 +19,7 @@ namespace Evsatia.PagoService.Logic
             // the rows sets 0.
             FacturasPendientesResponse result = new FacturasPendientesResponse()
             {
-                StatusCode = 9, StatusMessage = "Transacción incompleta"
+                StatusCode = 9, StatusMessage = Constants.INCOMPLETED
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {

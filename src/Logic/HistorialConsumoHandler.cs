@@ -16,7 +16,7 @@ namespace Evsatia.PagoService.Logic
             string command = string.Format("SELECT POCANNO, POCPERIODO, FACNUMFAC, FACESTADO, CONSUMO, IMPORTE, VENCIMIENTO, FACSOCPRO FROM ORACAJ.V_HISTORIAL WHERE POCPOLNUM = '{0}'  ORDER BY POCANNO DESC, POCPERIODO DESC", SqlText.Literal(request.Contrato));
             HistorialConsumoResponse result = new HistorialConsumoResponse()
             {
-                StatusMessage = "Transacción incompleta", StatusCode = 9
+                StatusMessage = Constants.INCOMPLETED, StatusCode = 9
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {
@@ -51,7 +51,7 @@ namespace Evsatia.PagoService.Logic
             string command = string.Format("SELECT * FROM V_FACTURAXML WHERE FACCNTTNUM={0} AND FACNUMFAC='{1}'", SqlText.Number(request.Contrato), SqlText.Literal(request.Factura));
             GetReciboResponse result = new GetReciboResponse()
             {
-                StatusMessage = "Transacción incompleta", StatusCode = 9
+                StatusMessage = Constants.INCOMPLETED, StatusCode = 9
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {

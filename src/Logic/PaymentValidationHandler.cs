@@ -42,7 +42,7 @@ namespace Evsatia.PagoService.Logic
 
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Número de MEDIDOR incorrecto"
+                Valid = false, Message = Constants.MEDIDOR_INVALIDO
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {
@@ -65,7 +65,7 @@ namespace Evsatia.PagoService.Logic
             string commandValidaContrato = string.Format("SELECT COUNT(*) FROM V_DIGITOV WHERE ESTADO=1 AND POLIZA='{0}'", SqlText.Literal(contrato));
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Número de CONTRATO incorrecto"
+                Valid = false, Message = Constants.CONTRATO_INVALIDO
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {
@@ -91,7 +91,7 @@ namespace Evsatia.PagoService.Logic
             string commandValidaContrato = string.Format("SELECT COUNT(*) FROM V_GESTACTIVAS WHERE FACCNTTNUM='{0}'", SqlText.Literal(contrato));
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Recibo vencido, favor de pasar a ventanilla"
+                Valid = false, Message = Constants.PASE_A_VENTANILLA
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {
@@ -118,7 +118,7 @@ namespace Evsatia.PagoService.Logic
             string commandValidaContrato = string.Format("SELECT COUNT(*) FROM v_cortados WHERE CNTTNUM = '{0}'", SqlText.Literal(contrato));
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Recibo vencido, favor de pasar a ventanilla"
+                Valid = false, Message = Constants.PASE_A_VENTANILLA
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {
@@ -144,7 +144,7 @@ namespace Evsatia.PagoService.Logic
         {
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Recibo vencido, favor de pasar a ventanilla"
+                Valid = false, Message = Constants.PASE_A_VENTANILLA
             };
             // Cleared here so an unparsable count returns invalid with an empty message.
             result.Message = string.Empty;
@@ -157,11 +157,11 @@ namespace Evsatia.PagoService.Logic
                     if (cantidadImpagadas == 0)
                     {
                         result.Valid = false;
-                        result.Message = "Contrato al corriente de pago";
+                        result.Message = Constants.AL_CORRIENTE;
                         command = string.Format("SELECT COUNT(*) FROM v_impagadas WHERE faccnttnum='{0}' AND facsocpro = '2'", SqlText.Literal(contrato));
                         if (int.TryParse(oraProxy.ExecuteScalar(command).ToString(), out cantidadImpagadas) && cantidadImpagadas > 0)
                         {
-                            result.Message = "Recibo vencido, favor de pasar a ventanilla";
+                            result.Message = Constants.PASE_A_VENTANILLA;
                         }
                         return result;
                     }
@@ -203,7 +203,7 @@ namespace Evsatia.PagoService.Logic
                     else
                     {
                         result.Valid = false;
-                        result.Message = "Recibo vencido, favor de pasar a ventanilla";
+                        result.Message = Constants.PASE_A_VENTANILLA;
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace Evsatia.PagoService.Logic
                     else
                     {
                         result.Valid = false;
-                        result.Message = "Recibo vencido, favor de pasar a ventanilla";
+                        result.Message = Constants.PASE_A_VENTANILLA;
                     }
                 }
             }
@@ -261,7 +261,7 @@ namespace Evsatia.PagoService.Logic
             string commandValidaContrato = string.Format("SELECT COUNT(*) FROM v_impagadas WHERE faccnttnum='{0}' AND facsocpro = '1'", SqlText.Literal(contrato));
             ValidationResult result = new ValidationResult()
             {
-                Valid = false, Message = "Recibo vencido, favor de pasar a ventanilla"
+                Valid = false, Message = Constants.PASE_A_VENTANILLA
             };
             using (OraProxyClient oraProxy = new OraProxyClient())
             {

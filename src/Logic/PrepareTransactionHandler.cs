@@ -22,7 +22,7 @@ namespace Evsatia.PagoService.Logic
         {
             var result = new PrepareTransactionResponse()
             {
-                StatusCode = 9, StatusMessage = "Transacción incompleta"
+                StatusCode = 9, StatusMessage = Constants.INCOMPLETED
             };
 
             // Without a usable client transaction id nothing is written and the caller gets an
@@ -34,7 +34,7 @@ namespace Evsatia.PagoService.Logic
             }
             else
             {
-                throw new Exception("Número de cliente bancario incorrecto");
+                throw new Exception(Constants.INVALID_CLIENT);
             }
             return result;
         }
@@ -78,12 +78,12 @@ namespace Evsatia.PagoService.Logic
                     // reused with the new client id.
                     if (transaction.Status == 1001)
                     {
-                        throw new PagoServiceException("Recibo pagado");
+                        throw new PagoServiceException(Constants.RAFAGA_PAGADA);
                     }
 
                     if (transaction.Status == 1003)
                     {
-                        throw new PagoServiceException("Recibo en proceso de pago");
+                        throw new PagoServiceException(Constants.RAFAGA_ENPROCESO);
                     }
 
                     transaction.ClientId = request.ClientTransactionId.Value;

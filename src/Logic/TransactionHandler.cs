@@ -72,7 +72,7 @@ namespace Evsatia.PagoService.Logic
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
-                StatusMessage = "Transacción incompleta", StatusCode = 9
+                StatusMessage = Constants.INCOMPLETED, StatusCode = 9
             };
             using (EvsatiaPagoContext context = new EvsatiaPagoContext(ConfigHelper.ConnectionString))
             {
@@ -102,7 +102,7 @@ namespace Evsatia.PagoService.Logic
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
-                StatusMessage = "Transacción incompleta", StatusCode = 9
+                StatusMessage = Constants.INCOMPLETED, StatusCode = 9
             };
             using (EvsatiaPagoContext context = new EvsatiaPagoContext(ConfigHelper.ConnectionString))
             {
