@@ -78,7 +78,6 @@ namespace Evsatia.PagoService.Logic
                     }
 
                     response.Nombre = nombreUsuario;
-                    response.Saneamiento = montoSaneamiento;
                     response.RafagaSaneamiento = rafagaSaneamientodataset.Tables[0].Rows.Count >= 1 ? rafagaSaneamientodataset.Tables[0].Rows[0]["REFRAFAGA"].ToString() : string.Empty;//rafaga de saneamiento
 
                     response.References.Add(new Reference() { DisplayName = "Nombre", Name = "nombre", Value = nombreUsuario });

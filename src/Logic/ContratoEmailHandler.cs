@@ -22,7 +22,7 @@ namespace Evsatia.PagoService.Logic
     {
         public List<GetMailInfoResponse> GetAll()
         {
-            var query = string.Format("SELECT DISTINCT DIRTEXTO FROM  V_EMAIL WHERE DIRTEXTO IS NOT NULL", new object[0]);
+            var query = "SELECT DISTINCT DIRTEXTO FROM  V_EMAIL WHERE DIRTEXTO IS NOT NULL";
 
             using (var client = new OraProxyClient())
             {
@@ -52,7 +52,7 @@ namespace Evsatia.PagoService.Logic
 
             var filter = request.Select(x => { return "'" + (x.Contract ?? string.Empty).Replace("'", "''") + "'"; }).Aggregate((i, j) => i + "," + j);
 
-            var query = string.Format("SELECT DISTINCT DIRTEXTO FROM V_EMAIL  WHERE DIRTEXTO IS NOT NULL AND CNTTNUM IN (" + filter + ")", new object[0]);
+            var query = string.Format("SELECT DISTINCT DIRTEXTO FROM V_EMAIL  WHERE DIRTEXTO IS NOT NULL AND CNTTNUM IN (" + filter + ")");
 
             using (var client = new OraProxyClient())
             {

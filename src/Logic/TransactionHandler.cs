@@ -63,8 +63,7 @@ namespace Evsatia.PagoService.Logic
             {
                 // No match returns null.
                 Transaction transaction = context.Transactions.Where(x => x.TransactionId == transactionId).FirstOrDefault();
-                TransactionModel result = transaction == null ? null : FillModel(transaction);
-                return result;
+                return transaction == null ? null : FillModel(transaction);
             }
         }
 
@@ -146,7 +145,6 @@ namespace Evsatia.PagoService.Logic
             result.PeriodoAnio = transaction.PeriodoAnio;
             result.PeriodoMes = transaction.PeriodoMes;
             result.TransactionId = transaction.TransactionId;
-            result.FechaVencimiento = transaction.FechaVencimineto;
             result.CargoAutorizacion = transaction.CargoAutorizacion;
             result.FolioMedioPago = transaction.FolioMedioPago;
             result.Status = transaction.Status;
