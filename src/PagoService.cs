@@ -125,7 +125,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.transactionHandler.MarkInProgess(request.ClientTransactionId.GetValueOrDefault());
+                response = HandlerHelper.transactionHandler.MarkInProgress(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {
@@ -142,7 +142,7 @@ namespace Evsatia.PagoService
 
             if (HandlerHelper.appsHandler.IsValidApp(request.AuthHeader))
             {
-                response = HandlerHelper.transactionHandler.UnMarkInProgess(request.ClientTransactionId.GetValueOrDefault());
+                response = HandlerHelper.transactionHandler.UnMarkInProgress(request.ClientTransactionId.GetValueOrDefault());
             }
             else
             {

@@ -67,7 +67,7 @@ namespace Evsatia.PagoService.Logic
             }
         }
 
-        public PrepareTransactionResponse MarkInProgess(Guid transactionId)
+        public PrepareTransactionResponse MarkInProgress(Guid transactionId)
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
@@ -97,7 +97,7 @@ namespace Evsatia.PagoService.Logic
             }
         }
 
-        public PrepareTransactionResponse UnMarkInProgess(Guid transactionId)
+        public PrepareTransactionResponse UnMarkInProgress(Guid transactionId)
         {
             PrepareTransactionResponse result = new PrepareTransactionResponse()
             {
